@@ -73,7 +73,7 @@ namespace CalroVex.CommonComponents.InstrumentNano
 				// we get from the instrument or the operator that has a temperature type...
 				
 				Variable temperature = VariablesManager.Instance.FindVariable(VariableConstants.Temperature);
-				IVariablePreferences varPref = MainApp.App is IVariablesApp ? (MainApp.App as IVariablesApp).VariablesHandler.VariablePreferences : null;
+				IVariablePreferences varPref = MainApp.App is IVariablesApp variablesApp ? variablesApp.VariablesHandler.VariablePreferences : null;
 				// Falls back to "C" when the variable or preferences are missing, matching the raw
 				// Celsius step temperatures.
 				var tempUnits = temperature != null && varPref != null ? temperature.GetCurrentUnits(varPref) : "C";
