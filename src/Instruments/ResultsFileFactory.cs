@@ -8,7 +8,7 @@ namespace CalroVex.Instruments
 {
 	public class ResultsFileFactory : IResultsFileLoader, IResultsFileFactory, IResultsFileSaver
 	{
-		#region Implementation of IReultsFileLoader
+		#region Implementation of IResultsFileLoader
 
 		/// <summary>
 		/// Reads the file through a fresh ResultsFileNano; on a read error the log gets the message
