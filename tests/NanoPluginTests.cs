@@ -135,7 +135,7 @@ namespace CalroVex.Tests
 		public void ReopeningRefusesAnotherTypeOrANewerVersionAndLogsABadTrailer()
 		{
 			Assert.Null(new ResultsFileFactory().CreateResultsFile(1, out _, out _));
-			foreach ((short id, byte version) in new (short, byte)[] { (1, 1), (12800, 2) })
+			foreach ((short id, byte version) in new (short, byte)[] { (1, 1), ((short)ObjectTypeIds.ResultsFileNanoDSC, 2) })
 			{
 				MemoryStream other = new MemoryStream();
 				FastSerializationWriteHelper2 helper = new FastSerializationWriteHelper2(id, version, new BinaryWriter(other));
