@@ -191,7 +191,7 @@ namespace CalroVex.CommonComponents.InstrumentNano
 				bool result = helper.PreRead(out objectVersion, out objectByteCount);
 				if (result)
 				{
-					FastReadContent(reader, log, objectVersion, objectByteCount, o);
+					result = FastReadContent(reader, log, objectVersion, objectByteCount, o);
 					helper.PostRead();
 				}
 				helper = null;
